@@ -57,7 +57,7 @@ namespace DG.Tweening
         /// </summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
-            var killed = tweens.FindAll(tween => tween == targetOrId || tween.target == targetOrId);
+            var killed = tweens.FindAll(tween => targetOrId == tween || targetOrId == (object)tween.target);
             foreach (var tween in killed)
             {
                 if (complete)
