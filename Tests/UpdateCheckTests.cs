@@ -38,6 +38,16 @@ namespace Tests
             base.Dispose();
         }
 
+        /// <summary>
+        /// Older versions in the data folder than the installed ones, beside a file of the old install.
+        /// </summary>
+        private void WriteOldInstall(string oldFile)
+        {
+            Directory.CreateDirectory(_runResource + "Config");
+            File.WriteAllText(_runResource + "Config/local_ver.xml", OLD_VER);
+            File.WriteAllText(_runResource + oldFile, "old");
+        }
+
         private static Driver StartDriver(RuntimePlatform platform)
         {
             Application.platform = platform;
@@ -64,9 +74,7 @@ namespace Tests
         [Fact]
         public void DesktopCheckReachesTheCallbackAndWritesTheNewerInstalledVersions()
         {
-            Directory.CreateDirectory(_runResource + "Config");
-            File.WriteAllText(_runResource + "Config/local_ver.xml", OLD_VER);
-            File.WriteAllText(_runResource + "pkg", "old pkg");
+            WriteOldInstall("pkg");
 
             var driver = StartDriver(RuntimePlatform.LinuxPlayer);
             RunUntil(() => driver.isUpdated);
@@ -109,9 +117,7 @@ namespace Tests
         [Fact]
         public void AndroidCheckDownloadsVerifiesAndUnzipsTheLoader()
         {
-            Directory.CreateDirectory(_runResource + "Config");
-            File.WriteAllText(_runResource + "Config/local_ver.xml", OLD_VER);
-            File.WriteAllText(_runResource + "game.apk", "old apk");
+            WriteOldInstall("game.apk");
 
             var driver = StartDriver(RuntimePlatform.Android);
             RunUntil(() => driver.isUpdated);

@@ -70,15 +70,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            var go = obj as GameObject;
-            if (go == null)
-            {
-                var component = (Component)obj;
-                component.gameObject.components.Remove(component);
-                component.Invoke("OnDestroy", null);
-                component._destroyed = true;
-                return;
-            }
+            var go = (GameObject)obj;
             if (go.activeInHierarchy)
             {
                 go.Propagate(false);
@@ -114,8 +106,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return _activeSelf; } }
 
