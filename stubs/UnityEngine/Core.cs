@@ -331,14 +331,6 @@ namespace UnityEngine
             }
         }
 
-        internal override Component Copy()
-        {
-            var copy = (MonoBehaviour)base.Copy();
-            copy.awoken = false;
-            copy.started = false;
-            return copy;
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var coroutine = new Coroutine(this, routine);
@@ -554,7 +546,7 @@ namespace UnityEngine
                 return File.Exists(file + ".prefab") ? LoadView(file + ".prefab") : null;
             }
             var found = Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(file) + ".*");
-            return found.Length == 0 ? null : new TextAsset(File.ReadAllText(found[0])) { name = Path.GetFileName(path) };
+            return found.Length == 0 ? null : new TextAsset(File.ReadAllText(found[0]));
         }
 
         public static void UnloadAsset(Object assetToUnload)

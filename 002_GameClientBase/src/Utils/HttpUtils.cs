@@ -33,10 +33,6 @@ namespace GameClient.Base.Utils
                     Directory.CreateDirectory(Path.GetDirectoryName(absPath));
                     File.WriteAllBytes(absPath, www.bytes);
                 }
-                else
-                {
-                    Debug.LogError(string.Format("[HttpUtils] load {0} fail={1}", url, www.error));
-                }
                 callback(url, absPath, isSaved);
             }));
         }
