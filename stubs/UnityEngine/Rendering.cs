@@ -254,7 +254,6 @@ namespace UnityEngine
 
     public struct UICharInfo
     {
-        public Vector2 cursorPos;
         public float charWidth;
     }
 
@@ -287,7 +286,7 @@ namespace UnityEngine
             {
                 float advance = hidden[i] ? 0 : width;
                 float quad = str[i] == ' ' ? 0 : advance;
-                characters.Add(new UICharInfo { cursorPos = new Vector2(x, 0), charWidth = advance });
+                characters.Add(new UICharInfo { charWidth = advance });
                 verts.Add(new UIVertex { position = new Vector3(x, 0, 0) });
                 verts.Add(new UIVertex { position = new Vector3(x + quad, 0, 0) });
                 verts.Add(new UIVertex { position = new Vector3(x + quad, -height, 0) });
