@@ -98,6 +98,7 @@ namespace Tests
             }
 
             panel.gameObject.SetActive(false);
+            Engine.RunFrame(7);
             Assert.Equal(new Vector2(140, -60), left.anchoredPosition);
             AssertNear(new Vector3(1.28f, 1.2f, 0), left.localScale);
 
@@ -158,9 +159,11 @@ namespace Tests
             var vary = image.material.GetVector("_RimVary");
             Assert.Equal(new[] { 0.14f, 0.02f, 6.09f, 0.02f }, new[] { vary.x, vary.y, vary.z, vary.w });
 
+            var captured = image.texture;
             Application.platform = RuntimePlatform.WindowsPlayer;
             rim.Execute("panel");
             Assert.IsType<Texture2D>(image.texture);
+            Assert.True(captured == null);
 
             Object.Destroy(camera.gameObject);
             var shown = image.texture;
@@ -176,6 +179,8 @@ namespace Tests
             var field = input.AddComponent<JInputField>();
             var agent = input.AddComponent<HalfScreenInputAgent>();
             field.text = "hi";
+            var other = new GameObject("Other").AddComponent<JInputField>();
+            other.gameObject.AddComponent<HalfScreenInputAgent>();
 
             field.OnSelect(null);
             Assert.Contains("OpenInputKeyboard exception", Log);
@@ -188,6 +193,7 @@ namespace Tests
 
             driver.SendMessage("InputMessage", "abc");
             Assert.Equal("abc", field.text);
+            Assert.Empty(other.text);
             driver.SendMessage("CommitInput", "done");
             Assert.Equal("done", field.text);
             agent.enabled = false;

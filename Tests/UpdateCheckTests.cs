@@ -11,7 +11,7 @@ namespace Tests
 {
     public class UpdateCheckTests : EngineTest
     {
-        private const string OLD_VER = "<config><apkVer>1.0.0</apkVer><pkgVer>1.0.0</pkgVer><externalVer>0</externalVer><loaderVer>0</loaderVer></config>";
+        private const string OLD_VER = "<config><apkVer>0.9.10</apkVer><pkgVer>0.9.10</pkgVer><externalVer>0</externalVer><loaderVer>0</loaderVer></config>";
 
         private readonly CdnServer _cdn;
 
@@ -39,7 +39,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Older versions in the data folder than the installed ones, beside a file of the old install.
+        /// Older versions in the data folder than the installed ones (though with more digits), beside
+        /// a file of the old install.
         /// </summary>
         private void WriteOldInstall(string oldFile)
         {
@@ -143,8 +144,9 @@ namespace Tests
             File.WriteAllText(_cdn.Folder + "/" + notZip, "not a zip");
             var common = _cdn.Folder + "/common.xml";
             File.WriteAllText(common, File.ReadAllText(common).Replace(loader, notZip));
-            StartDriver(RuntimePlatform.Android);
+            var driver = StartDriver(RuntimePlatform.Android);
             Assert.Equal("Failed to decompress " + notZip, Message(WaitForDialog()));
+            Assert.False(driver.isUpdated);
         }
 
         [Fact]

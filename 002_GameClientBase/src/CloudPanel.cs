@@ -162,9 +162,9 @@ namespace GameClient.Base
         {
             if (null != leftKillId)
             {
-                // Passing true completes the tween, which snaps it to its end value before the
-                // kill.
-                DOTween.Kill(leftKillId, true);
+                // The left tween is not completed: completing it would call DoLeftCallback, which
+                // starts the next sweep.
+                DOTween.Kill(leftKillId, false);
                 leftKillId = null;
             }
             if (null != rightKillId)

@@ -341,10 +341,10 @@ namespace GameClient.Base
 			GameLog.instance.Info(string.Format("sdcardExternalVer ={0}", sdcardExternalVer));
 			GameLog.instance.Info(string.Format("installMinPackVer ={0}", cacheMinPackVer));
 			GameLog.instance.Info(string.Format("sdcardMinPackVer  ={0}", sdcardMinPackVer));
-			int _cachePkgVer = int.Parse(cachePkgVer.Replace(".",string.Empty));
-			int _cacheApkVer = int.Parse(cacheApkVer.Replace(".", string.Empty));
-			int _sdcardPkgVer= int.Parse(sdcardPkgVer.Replace(".",string.Empty));
-			int _sdcardApkVer= int.Parse(sdcardApkVer.Replace(".",string.Empty));
+			Version _cachePkgVer = new Version(cachePkgVer);
+			Version _cacheApkVer = new Version(cacheApkVer);
+			Version _sdcardPkgVer= new Version(sdcardPkgVer);
+			Version _sdcardApkVer= new Version(sdcardApkVer);
 			localLoaderVer= int.Parse(sdcardLocalLoaderVer.Replace(".",string.Empty));
 			apkVer = sdcardApkVer;
 
@@ -947,6 +947,7 @@ namespace GameClient.Base
 	                        curLoadFailUrl = url;
 	                        ConfirmBox.instance.Show(string.Format(langList[8], Path.GetFileName(url)),
 	                            OnConfirmLoadServerLoaderFile, langList[4], langList[1], true);                    
+	                        return;
 	                    }
 	                    CallbackHandler();
 	                }

@@ -53,18 +53,22 @@ namespace DG.Tweening
 
         /// <summary>
         /// Stops the tweens that are targetOrId or have it as their target; with complete they
-        /// are first put at their end value.
+        /// are put at their end value and their OnComplete is called.
         /// </summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             var killed = tweens.FindAll(tween => targetOrId == tween || targetOrId == (object)tween.target);
             foreach (var tween in killed)
             {
+                tweens.Remove(tween);
                 if (complete)
                 {
                     tween.Goto(tween.duration);
+                    if (tween.onComplete != null)
+                    {
+                        tween.onComplete();
+                    }
                 }
-                tweens.Remove(tween);
             }
             return killed.Count;
         }

@@ -70,7 +70,12 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            var go = (GameObject)obj;
+            var go = obj as GameObject;
+            if (ReferenceEquals(go, null))
+            {
+                obj._destroyed = true;
+                return;
+            }
             if (go.activeInHierarchy)
             {
                 go.Propagate(false);

@@ -64,6 +64,10 @@ namespace GameClient.Base.ExtendComponent
                 return;
 
             Texture scene = GenerateBlurScene(camera);
+            if (_image.texture != null)
+            {
+                Destroy(_image.texture);
+            }
             _image.texture = scene;
             _image.material.SetTexture(MAIN_TEX,scene);
 
@@ -96,7 +100,7 @@ namespace GameClient.Base.ExtendComponent
             tempRenderTexture.wrapMode = TextureWrapMode.Clamp;
 
             // This texture is created with new instead of GetTemporary because it outlives the
-            // call as the displayed image, and it is never released here.
+            // call as the displayed image; Execute destroys it when the next image replaces it.
             RenderTexture tempRtwo = new RenderTexture(tempRenderTexture.width, tempRenderTexture.height, 0);
             tempRtwo.DiscardContents();
             _BlurMaterial.SetVector(OFFSET, new Vector2(0, _BlurRange / 7)); //(0, Blur)
@@ -105,8 +109,8 @@ namespace GameClient.Base.ExtendComponent
             RenderTexture.ReleaseTemporary(tempTexture);
             RenderTexture.ReleaseTemporary(tempRenderTexture);
 
-            // On the Windows player the result is copied into a Texture2D, and the previous active
-            // render texture is restored.
+            // On the Windows player the result is copied into a Texture2D, the previous active
+            // render texture is restored and the copied one destroyed.
             if (Application.platform == RuntimePlatform.WindowsPlayer)
             {
                 RenderTexture temp = RenderTexture.active;
@@ -115,6 +119,7 @@ namespace GameClient.Base.ExtendComponent
                 png.ReadPixels(new Rect(0, 0, tempRtwo.width, tempRtwo.height), 0, 0);
                 png.Apply();
                 RenderTexture.active = temp;
+                Destroy(tempRtwo);
                 png.filterMode = FilterMode.Bilinear;
                 png.wrapMode = TextureWrapMode.Clamp;
                 return png;

@@ -11,9 +11,14 @@ namespace GameClient.Base.ExtendComponent
     {
         /// <summary>
         /// The agent relies on a JInputField on the same object; without one it logs an error and
-        /// never registers.
+        /// never opens the half screen, so it takes no native text.
         /// </summary>
         private JInputField inputField;
+
+        /// <summary>
+        /// The agent whose field opened the half screen last; only it takes the native text.
+        /// </summary>
+        private static HalfScreenInputAgent _openedAgent;
 
         protected void Awake()
         {
@@ -59,13 +64,19 @@ namespace GameClient.Base.ExtendComponent
         /*当输入框内容改变时,Android会发送过来一个onInputMessage*/
         private void OnInputMessage(string str)
         {
-            inputField.text = str;
+            if (_openedAgent == this)
+            {
+                inputField.text = str;
+            }
         }
 
         /*点击Send时会发送这个str,这个str就是EditText中的内容*/
         private void OnCommitInput(string str)
         {
-            inputField.text = str;
+            if (_openedAgent == this)
+            {
+                inputField.text = str;
+            }
         }
 
         /*当点击EditText,Android会发送一个OnInputClick，将EditText左上角的坐标发送过来*/
@@ -91,6 +102,7 @@ namespace GameClient.Base.ExtendComponent
         /// </summary>
         private void OpenHalfScreen(string[] initValues)
         {
+            _openedAgent = this;
             try
             {
                 AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
