@@ -27,7 +27,7 @@ namespace GameClient.Base
         /// </summary>
         private bool isLeftToRight = false;  //左到右
         private float leftMoveTargetX = 0;
-        private float rightMoveTargetY = 0;
+        private float rightMoveTargetX = 0;
         private object leftKillId = null;
         private object rightKillId = null;
         private int PANEL_WIDTH = 1280;
@@ -138,13 +138,13 @@ namespace GameClient.Base
                 // cloud this gives (140, -60), so the left target is origin.x - 350 + 140.
                 tempV2.Set((PANEL_WIDTH - _originLeftSize.x) / 2, -(PANEL_HEIGHT - _originLeftSize.y) / 2);
                 leftMoveTargetX = _originLeftPosition.x - 350 + tempV2.x;
-                rightMoveTargetY = _originRightPosition.x + 350 + tempV2.x;
+                rightMoveTargetX = _originRightPosition.x + 350 + tempV2.x;
                 this.isLeftToRight = true;
             }
             else
             {
                 leftMoveTargetX = _originLeftPosition.x;
-                rightMoveTargetY = _originRightPosition.x;
+                rightMoveTargetX = _originRightPosition.x;
                 this.isLeftToRight = false;
             }
         }
@@ -155,7 +155,7 @@ namespace GameClient.Base
             // Only the left tween has a completion callback, so it alone drives the ping-pong;
             // both tweens share one duration and stay in step.
             leftKillId = _leftRect.DOAnchorPosX(leftMoveTargetX, pingpongTime, true).OnComplete(DoLeftCallback);
-            rightKillId = _rightRect.DOAnchorPosX(rightMoveTargetY, pingpongTime, true);
+            rightKillId = _rightRect.DOAnchorPosX(rightMoveTargetX, pingpongTime, true);
         }
 
         private void StopAnimation()

@@ -34,7 +34,7 @@ namespace GameClient.Base
         public GameObject prefab { get; private set; }
 
         internal static ConfirmBox instance = null;
-        Vector2 zero = Vector2.zero;
+        Vector2 tempV2 = Vector2.zero;
 
         public ConfirmBox()
         {
@@ -107,8 +107,8 @@ namespace GameClient.Base
 
             // Places the content from the canvas centre. With a 1280x720 canvas and a 400x200 box
             // the result is (440, -260).
-            zero.Set(canvasSize.x * 0.5f - tran.sizeDelta.x * 0.5f, tran.sizeDelta.y * 0.5f - canvasSize.y * 0.5f);
-            tran.anchoredPosition = zero;
+            tempV2.Set(canvasSize.x * 0.5f - tran.sizeDelta.x * 0.5f, tran.sizeDelta.y * 0.5f - canvasSize.y * 0.5f);
+            tran.anchoredPosition = tempV2;
         }
 
         public void UpdateSkin(GameObject skin)
@@ -150,8 +150,8 @@ namespace GameClient.Base
             // showing.
             int x = Screen.width <= 1280 ? 1280 : Screen.width;
             int y = Screen.height <= 720 ? 720 : Screen.height;
-            zero.Set(x + 5, y + 5);
-            rect.sizeDelta = zero;
+            tempV2.Set(x + 5, y + 5);
+            rect.sizeDelta = tempV2;
         }
 
         public void Close()

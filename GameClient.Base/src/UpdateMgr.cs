@@ -37,7 +37,7 @@ namespace GameClient.Base
 		/// <summary>
 		/// 总耗时检测
 		/// </summary>
-		private int beginTime1 = 0;
+		private int totalBeginTime = 0;
 
 		/// <summary>
 		/// 本地自增游戏加载器版本号
@@ -154,7 +154,7 @@ namespace GameClient.Base
 			try
 			{
 			beginTime = Environment.TickCount;
-			beginTime1 = beginTime;
+			totalBeginTime = beginTime;
 			this.callback = callback;
 
 			LoadLocalLangText();
@@ -488,8 +488,8 @@ namespace GameClient.Base
             if (result)
             {
                 var strVer = PlatformSdkMgr.instance.InvokeSDK2(1, null);
-            	var jsobJ = LitJson.JsonMapper.ToObject(strVer);
-            	strVer = (string)jsobJ["value"];
+            	var jsonObj = LitJson.JsonMapper.ToObject(strVer);
+            	strVer = (string)jsonObj["value"];
                 curLoadFailUrl = cfgUrl + "?ver=" + strVer;
                 GameLog.instance.Info("[GetIOSCfgUrl()] IOS cfgUrl=" + curLoadFailUrl);
                 HttpUtils.LoadWwwText(curLoadFailUrl, OnLoadedIosCfgUrl);
@@ -563,9 +563,9 @@ namespace GameClient.Base
 		    if (PlatformSdkMgr.instance != null) fileStr = PlatformSdkMgr.instance.GetFileContent("local_lang.txt");
 		    if (string.IsNullOrEmpty(fileStr))
 		    {
-		        var x = Resources.Load("local_lang", typeof (TextAsset));
-		        fileStr = x.ToString();
-		        Resources.UnloadAsset(x);
+		        var local_lang_res = Resources.Load("local_lang", typeof (TextAsset));
+		        fileStr = local_lang_res.ToString();
+		        Resources.UnloadAsset(local_lang_res);
                 GameLog.instance.Info("[A-3] LoadLocalLangText from Resources");
 		    }
 		    langList = fileStr.Split('\n');
@@ -875,8 +875,8 @@ namespace GameClient.Base
             {
                 ProgressBar.instance.UpdateProgressType(0);
                 ProgressBar.instance.UpdateProgress(0.5f);
-                var _localLoaderVer = int.Parse(serverLoaderVer);
-                if (Application.isMobilePlatform && _localLoaderVer > localLoaderVer)
+                var _serverLoaderVer = int.Parse(serverLoaderVer);
+                if (Application.isMobilePlatform && _serverLoaderVer > localLoaderVer)
                 {
                     GameLog.instance.Info(string.Format("[A-8] CheckServerLoaderFile loaderUrl={0} Loader [Start]", loaderUrl));
                     LoadServerLoaderFile(loaderUrl);
@@ -988,7 +988,7 @@ namespace GameClient.Base
 		{
 		  try{
 
-			GameLog.instance.Info(string.Format("[A-8] UpdateMgr cost={0}ms",Environment.TickCount-beginTime1));
+			GameLog.instance.Info(string.Format("[A-8] UpdateMgr cost={0}ms",Environment.TickCount-totalBeginTime));
             ProgressBar.instance.UpdateProgress(0.6f);
             ProgressBar.instance.UpdateTip(langList[13]);
 			if (callback != null)
