@@ -505,7 +505,7 @@ namespace GameClient.Base
             if (!string.IsNullOrEmpty(jsonText))
             {
                 jsonText = jsonText.Replace("\\", string.Empty);
-                JsonData jsonData;jsonData = jsonData = LitJson.JsonMapper.ToObject(jsonText);
+                JsonData jsonData = LitJson.JsonMapper.ToObject(jsonText);
                     if (jsonData != null)
                     {                    
                         isIosCheckState =  ((string) jsonData["status"]) == "1";
@@ -615,7 +615,6 @@ namespace GameClient.Base
 			else 
 			{
 				var realCfgUrl = random ? GetRandomUrl(cfgUrl) : cfgUrl;
-				var fileName = Path.GetFileNameWithoutExtension(realCfgUrl);
 				ProgressBar.instance.UpdateTip(langList[13]);
 				GameLog.instance.Info(string.Format("[A-4] LoadServerCfgFile={0} CDN [Start]", realCfgUrl));
 				HttpUtils.LoadWwwText(realCfgUrl, OnLoadServerCfgFile);
@@ -643,7 +642,7 @@ namespace GameClient.Base
                 serverCfgXML = XMLLoader.Parse(serverCfgFileStr);
 				var useSdkXML = serverCfgXML.GetNode("root>0>isUsePlatformSdk>0");
 				string useSdkStr = (useSdkXML == null) ? null :(string)useSdkXML["_text"];
-				isUsePlatformSdk = useSdkStr == null ? false : (useSdkStr == "1" ? true : false);
+				isUsePlatformSdk = useSdkStr == "1";
 				GameLog.instance.Info(string.Format("isUsePlatformSdk ={0},str={1}", isUsePlatformSdk, useSdkStr));
 
 
@@ -713,7 +712,6 @@ namespace GameClient.Base
 			else 
 			{
 				var url = (string)serverCfgXML.GetNode("root>0>commonUrl>0")["_text"];
-				var fileName = Path.GetFileName(url);
 				ProgressBar.instance.UpdateTip(langList[13]);
 				GameLog.instance.Info(string.Format("[A-5] LoadServerCommonFile={0} CDN [Start]", url));
 				HttpUtils.LoadWwwText(url, OnLoadServerCommonFile);

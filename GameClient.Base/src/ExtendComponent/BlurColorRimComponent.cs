@@ -79,7 +79,7 @@ namespace GameClient.Base.ExtendComponent
         {
             // Quarter resolution makes the blur cheaper and softer. A 1280x720 camera gives a
             // 320x180 texture.
-            RenderTexture tempTexture = RenderTexture.GetTemporary((int)camera.pixelWidth / 4, (int)camera.pixelHeight / 4, 8);
+            RenderTexture tempTexture = RenderTexture.GetTemporary(camera.pixelWidth / 4, camera.pixelHeight / 4, 8);
             tempTexture.DiscardContents();
             // The camera's own target is restored after the single render.
             RenderTexture tempTarget = camera.targetTexture;
