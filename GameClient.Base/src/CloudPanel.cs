@@ -19,7 +19,7 @@ namespace GameClient.Base
         private Vector2 _originRightPosition;
         private Vector2 _originLeftSize;
         private Vector2 _originRightSize;
-        private Vector2 _canvsSizeDelta;
+        private Vector2 _canvasSizeDelta;
         private Vector2 _panelSizeDelta;
         private Vector2 tempV2 = Vector2.zero;
         /// <summary>
@@ -38,7 +38,7 @@ namespace GameClient.Base
             _leftRect = base.transform.Find("Container_cloudleft").GetComponent<RectTransform>();
             _rightRect = base.transform.Find("Container_cloudright").GetComponent<RectTransform>();
             // The parent canvas must carry a RectTransform, or Awake throws.
-            _canvsSizeDelta = base.transform.parent.GetComponent<RectTransform>().sizeDelta;
+            _canvasSizeDelta = base.transform.parent.GetComponent<RectTransform>().sizeDelta;
             _panelSizeDelta = base.transform.GetComponent<RectTransform>().sizeDelta;
 
             Vector2 centerAnchor = new Vector2(0.5f, 0.5f);
@@ -204,8 +204,8 @@ namespace GameClient.Base
         {
             // Shifts and enlarges the whole panel so it still covers a canvas bigger than
             // 1280x720. With a 1480-wide canvas, incX is 200, so the panel moves 100 to the left.
-            float incX = _canvsSizeDelta.x - PANEL_WIDTH;
-            float incY = _canvsSizeDelta.y - PANEL_HEIGHT;
+            float incX = _canvasSizeDelta.x - PANEL_WIDTH;
+            float incY = _canvasSizeDelta.y - PANEL_HEIGHT;
             Vector3 localPos = transform.localPosition;
             localPos.Set(localPos.x - incX / 2, localPos.y + incY / 2, 0);
             transform.localPosition = localPos;

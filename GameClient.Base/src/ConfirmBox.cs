@@ -139,11 +139,11 @@ namespace GameClient.Base
             goConfirm.transform.localPosition = v;
 
             goCancel.SetActive(isCancel);
-            ReszieMask();
+            ResizeMask();
             prefab.SetActive(true);
         }
 
-        private void ReszieMask()
+        private void ResizeMask()
         {
             RectTransform rect = maskTran.GetComponent<RectTransform>();
             // The mask is never smaller than 1280x720, and the extra 5 pixels keep its edges from

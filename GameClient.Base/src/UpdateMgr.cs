@@ -223,7 +223,7 @@ namespace GameClient.Base
 				}
 				beginTime = Environment.TickCount;
 				LoadLocalVerFile();
-				LoadLoaclGlobalFile();
+				LoadLocalGlobalFile();
 				ProgressBar.instance.UpdateTip(langList[13]);
 			    PkgFileMgr.instance.LoadPkgFile(OnLoadedPkg, resPrefix);
 				GameLog.instance.Info(string.Format("LoadLocalVerFile and LoadLocalLangText cost={0}ms", Environment.TickCount - beginTime));
@@ -353,17 +353,17 @@ namespace GameClient.Base
 		    if (_cachePkgVer > _sdcardPkgVer)
 		    {
 		        var pkgPath = Application.persistentDataPath + "/RunResource/pkg";
-		        var resoucesPath = Application.persistentDataPath + "/RunResource/Resources";
+		        var resourcesPath = Application.persistentDataPath + "/RunResource/Resources";
 		        if(File.Exists(pkgPath)){
 		            File.Delete(pkgPath);
 		        }
-		        if (Directory.Exists(resoucesPath))
+		        if (Directory.Exists(resourcesPath))
 		        {
-		            Directory.Delete(resoucesPath, true);
+		            Directory.Delete(resourcesPath, true);
 		        }
 
 		        GameLog.instance.Info(string.Format("Delete pkg path={0}", pkgPath));
-		        GameLog.instance.Info(string.Format("Delete Resources path={0}", resoucesPath));
+		        GameLog.instance.Info(string.Format("Delete Resources path={0}", resourcesPath));
 		        //设置SD写入的版本
 		        sdcardLocalVerXML.GetNode("config>0>pkgVer>0")["_text"] = cachePkgVer;
 		        isWriteLocalVerFile = true;
@@ -574,7 +574,7 @@ namespace GameClient.Base
 		/// <summary>
 		/// IOS下的全局配置文件
 		/// </summary>
-		private void LoadLoaclGlobalFile()
+		private void LoadLocalGlobalFile()
 		{
 			if(Application.platform == RuntimePlatform.IPhonePlayer )
 			{

@@ -56,7 +56,7 @@ namespace GameClient.Base.AniSystem
             // Position comes from the target, but rotation and scale come from this effect itself,
             // so changing either of them also forces a recompute.
             _bPositionDirty = CheckVector3Dirty(_followTransform.position, ref _position);
-            _bRotationDirty = CheckQuaterionDirty(_transform.localRotation, ref _rotation);
+            _bRotationDirty = CheckQuaternionDirty(_transform.localRotation, ref _rotation);
             _bScaleDirty = CheckVector3Dirty(_transform.localScale, ref _scale);
 
             if (_bPositionDirty || _bRotationDirty || _bScaleDirty)
@@ -85,7 +85,7 @@ namespace GameClient.Base.AniSystem
         /// Compares exactly, with no tolerance, and copies a into b when they differ so the next
         /// call sees no change.
         /// </summary>
-        private bool CheckQuaterionDirty(Quaternion a, ref Quaternion b)
+        private bool CheckQuaternionDirty(Quaternion a, ref Quaternion b)
         {
             bool dirty = false;
             if (a.x != b.x || a.y != b.y || a.z != b.z || a.w != b.w)

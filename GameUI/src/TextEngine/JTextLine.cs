@@ -58,13 +58,13 @@ namespace GameUI.TextEngine
             var fragment = element.GetFragment(GameObject, GetAvailableWidth());
             if (fragment != null)
             {
-                var rectTransfrom = fragment.GetComponent<UnityEngine.RectTransform>();
+                var rectTransform = fragment.GetComponent<UnityEngine.RectTransform>();
                 // Places the fragment at the current right edge before Width grows by its size.
-                rectTransfrom.anchoredPosition = new UnityEngine.Vector2(Width, rectTransfrom.anchoredPosition.y);
-                Width += rectTransfrom.sizeDelta.x;
-                if (rectTransfrom.sizeDelta.y > Height)
+                rectTransform.anchoredPosition = new UnityEngine.Vector2(Width, rectTransform.anchoredPosition.y);
+                Width += rectTransform.sizeDelta.x;
+                if (rectTransform.sizeDelta.y > Height)
                 {
-                    Height = rectTransfrom.sizeDelta.y;
+                    Height = rectTransform.sizeDelta.y;
                 }
                 UpdateSize(Width, Height);
             }
